@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// Serializable so Unity stores these inside the object that holds them.
+/// </summary>
+[System.Serializable]
+public class tk2dFontChar
+{
+	public Vector3 p0; public Vector3 p1;
+	public Vector3 uv0; public Vector3 uv1;
+	public bool flipped;
+	public Vector2[] gradientUv;
+	public float advance;
+}
+
+[System.Serializable]
+public class tk2dFontKerning
+{
+	public int c0, c1;
+	public float amount;
+}
