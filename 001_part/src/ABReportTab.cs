@@ -15,7 +15,7 @@ public class ABReportTab : MonoBehaviour {
 			creature.gameObject.SetActiveRecursively(false);
 		}
 		
-		if( ABLSceneGame.gameMode == GameMode.Normal ) {
+		if( ABLSceneGame.gameMode == ABLSceneGame.GameMode.Arcade ) {
 			UnlockLevel(0);
 			UnlockLevel(1);
 		} else {

@@ -66,10 +66,10 @@ public static class fgAudio
 
 		public static void PlayMusic (AudioClip pClip)
 		{
-				// Any current music is stopped first; otherwise the duplicate-ID check in Play
+				// Any current music is removed first; otherwise the duplicate-ID check in Play
 				// would ignore the new clip.
 				if (IsSoundPlaying ("_music_")) {
-						StopMusic ();
+						OnAudioRemoved ("_music_");
 				}
 				Play ("_music_", pClip, Vector3.zero, null, AudioUnit.TYPE.MUSIC);
 		}
@@ -77,7 +77,7 @@ public static class fgAudio
 		public static void PlayMusic (AudioClip pClip, Transform parent)
 		{
 				if (IsSoundPlaying ("_music_")) {
-						StopMusic ();
+						OnAudioRemoved ("_music_");
 				}
 				Play ("_music_", pClip, Vector3.zero, parent, AudioUnit.TYPE.MUSIC);
 		}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public interface IABLAlertBox {
+	void OnDismissWithButtonClick( ABLAlertBox alertBox, int buttonIndex );
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IABLInstruction {
+	void OnABLInstructionWillDismiss( ABLInstruction instruction );
+	void OnABLInstructionDidDismiss( ABLInstruction instruction );
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IABLLocalHighscoreBoard {
+	void OnLocalHighscoreBoardWillDismiss( ABLLocalHighScoreBoard board );
+	void OnLocalHighscoreBoardDidDismiss( ABLLocalHighScoreBoard board );
+}

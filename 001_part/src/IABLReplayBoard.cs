@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IABLReplayBoard {
+	void OnReplayBoardWillDismiss( ABLReplayBoard board );
+	void OnReplayBoardDidDismiss( ABLReplayBoard board );
+}
