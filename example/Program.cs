@@ -89,7 +89,7 @@ namespace Example
                 case "axis":
                     string[] a = rest.Split(' ');
                     Engine.SetAxis(a[0], float.Parse(a[1]));
-                    Frames(1);
+                    Frames(2);
                     break;
                 case "button":
                     Engine.PressButton(rest);
@@ -190,7 +190,11 @@ namespace Example
                 TextMesh mesh = g.GetComponent<TextMesh>();
                 if (anim != null) Console.WriteLine(where + " clip " + anim.clipName + " frame " + anim.frame + " a=" + F(anim.color.a));
                 else if (sprite != null) Console.WriteLine(where + " sprite " + sprite.SpriteName + " a=" + F(sprite.color.a));
-                if (text != null) Console.WriteLine(where + " text \"" + text.shownText.Replace("\n", "\\n") + "\" a=" + F(text.shownColor.a));
+                if (text != null)
+                {
+                    Color c = text.shownColor;
+                    Console.WriteLine(where + " text \"" + text.shownText.Replace("\n", "\\n") + "\" a=" + F(c.a) + " rgb " + F(c.r) + "," + F(c.g) + "," + F(c.b));
+                }
                 if (mesh != null) Console.WriteLine(where + " label \"" + mesh.text + "\"");
                 AudioSource source = g.GetComponent<AudioSource>();
                 if (source != null && source.isPlaying && source.clip != null)
