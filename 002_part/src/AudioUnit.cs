@@ -51,7 +51,9 @@ public class AudioUnit : MonoBehaviour
 						// The fade ratio drops linearly from 1 to 0; for example, with 0.5 s and
 						// 0.25 s left, the volume is halved.
 						float fade = _stopTimer / _stopTime;
-						SetVolume (_volume * fade);
+						if (!_isMute) {
+								audioSource.volume = _volume * fade;
+						}
 			
 						if (_stopTimer <= 0) {
 								Remove ();
