@@ -96,12 +96,10 @@ namespace Example
                     Frames(1);
                     break;
                 case "click":
-                    Engine.ClickText = rest;
-                    Frames(1);
-                    break;
                 case "type":
-                    Engine.TypedText = rest;
-                    Frames(1);
+                    // One frame takes the click or the text, the next draws what it changed.
+                    if (words[0] == "click") Engine.ClickText = rest; else Engine.TypedText = rest;
+                    Frames(2);
                     break;
                 case "show":
                     Show();
@@ -175,6 +173,8 @@ namespace Example
 
         private static string F(float f) { return f.ToString("0.##", CultureInfo.InvariantCulture); }
 
+        private static string Colour(Color c) { return " a=" + F(c.a) + " rgb " + F(c.r) + "," + F(c.g) + "," + F(c.b); }
+
         private static void Show()
         {
             Console.WriteLine("scene " + Application.loadedLevelName);
@@ -188,13 +188,9 @@ namespace Example
                 tk2dSprite sprite = g.GetComponent<tk2dSprite>();
                 tk2dTextMesh text = g.GetComponent<tk2dTextMesh>();
                 TextMesh mesh = g.GetComponent<TextMesh>();
-                if (anim != null) Console.WriteLine(where + " clip " + anim.clipName + " frame " + anim.frame + " a=" + F(anim.color.a));
-                else if (sprite != null) Console.WriteLine(where + " sprite " + sprite.SpriteName + " a=" + F(sprite.color.a));
-                if (text != null)
-                {
-                    Color c = text.shownColor;
-                    Console.WriteLine(where + " text \"" + text.shownText.Replace("\n", "\\n") + "\" a=" + F(c.a) + " rgb " + F(c.r) + "," + F(c.g) + "," + F(c.b));
-                }
+                if (anim != null) Console.WriteLine(where + " clip " + anim.clipName + " frame " + anim.frame + Colour(anim.color));
+                else if (sprite != null) Console.WriteLine(where + " sprite " + sprite.SpriteName + Colour(sprite.color));
+                if (text != null) Console.WriteLine(where + " text \"" + text.shownText.Replace("\n", "\\n") + "\"" + Colour(text.shownColor));
                 if (mesh != null) Console.WriteLine(where + " label \"" + mesh.text + "\"");
                 AudioSource source = g.GetComponent<AudioSource>();
                 if (source != null && source.isPlaying && source.clip != null)

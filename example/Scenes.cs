@@ -220,10 +220,10 @@ namespace Example
             title.gameLogo.AddComponent<GrowAppearEffect>().target = title.gameLogo.transform;
 
             title.firstMenuGroup = Obj("FirstMenuGroup");
-            GameObject main = Obj("Buttons_MainTitle", title.firstMenuGroup, 0, 0);
-            Button("PressStartButton", main, scene, "PressStartButton", 0, 20);
-            Button("PressHighScoreButton", main, scene, "PressHighScoreButton", 0, -20);
-            Button("Btn_Replay", main, scene, "PressReplayButton", 0, -60);
+            GameObject main = Sprite("Buttons_MainTitle", title.firstMenuGroup, "GUI_MainTitle_Buttons", 0, -20, Color.white).gameObject;
+            Button("PressStartButton", main, scene, "PressStartButton", 0, 40);
+            Button("PressHighScoreButton", main, scene, "PressHighScoreButton", 0, 0);
+            Button("Btn_Replay", main, scene, "PressReplayButton", 0, -40);
 
             GameObject options = Obj("Options");
             Button("ButtonGameCenter", options, scene, "ShowLeaderBoard", -100, -200);
@@ -314,7 +314,7 @@ namespace Example
                 b.methodToCall = toggle.name;
             }
 
-            GameObject panel = Obj("ReplayControlPanel", null, 0, -200, -10);
+            GameObject panel = Obj("ReplayControlPanel", null, 0, -190, -10);
             game.replayControlPanel = panel.AddComponent<ABReplayControlPanel>();
             game.replayControlPanel.buttons = new List<tk2dSprite>();
             string[] speeds = { "ReplayPausePressed", "ReplaySpeed1Pressed", "ReplaySpeed3Pressed", "ReplaySpeed5Pressed" };

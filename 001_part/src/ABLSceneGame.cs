@@ -828,6 +828,8 @@ public class ABLSceneGame : MonoBehaviour , IABLLocalHighscoreBoard, IABLReplayB
 	
 	public void StartGameOverSequence(){
 		ClearTempSave();
+		// A finished game is no longer kept, not even when the program quits afterwards.
+		isReadyToSaveState = false;
 		
 		// Resets any replay speed or pause so the game-over tweens run at normal speed.
 		Time.timeScale = 1f;
