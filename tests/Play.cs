@@ -31,6 +31,19 @@ public static class Play
 		}
 	}
 
+	// Keeps an unfinished game in PlayerPrefs, as the game does when it is paused or quit: the board
+	// is ten rows of six cells, '.' empty or a level digit; the pair in play sits in row 1, columns 2 and 3.
+	public static void KeepSession(string data, string[] rows, int[] next, int score = 0, int evolution = 2, int mode = 0, string seed = "fixed", int randomCalls = 0)
+	{
+		string cells = string.Join(",", rows.SelectMany(r => r.Select(c => c == '.' ? "-1" : Convert.ToInt32(c.ToString(), 16).ToString())));
+		string pair = "[" + (rows[1][2] - '0') + "," + (rows[1][3] - '0') + "]";
+		string session = "{\"seed\":\"" + seed + "\",\"score\":" + score + ",\"randomCallCount\":" + randomCalls + ",\"evolutionLevel\":" + evolution +
+			",\"shortDate\":\"2026/01/01\",\"fullDate\":\"2026-01-01T00:00:00\",\"actions\":[],\"board\":[[" + cells + "]],\"selectedGems\":[" + pair +
+			"],\"reservedGems\":[[-1,-1]],\"nextGems\":[[" + next[0] + "," + next[1] + "]]}";
+		string prefs = "{\"tempSessionReplay\":\"" + session.Replace("\"", "\\\"") + "\",\"tempSessionMode\":" + mode + "}";
+		File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), prefs);
+	}
+
 	// What each `show` printed, in order.
 	public static List<string> Shows(string output)
 	{
