@@ -109,6 +109,8 @@ namespace Example
             GameObject g = Obj("Main Camera", null, 0, 0, -10);
             g.tag = "MainCamera";
             Camera cam = g.AddComponent<Camera>();
+            // What a script pushes back to z 1000 (an unused slot, a board behind another) lies beyond it.
+            cam.farClipPlane = 500f;
             if (resizer) g.AddComponent<CameraResizer>();
             return cam;
         }

@@ -10,6 +10,14 @@ public static class Play
 	public const string ToTitle = "wait 7\ntouch\nwait 3\n";
 	public const string ToGame = ToTitle + "tap PressStartButton\ntap PressNormalModeButton\nwait 1.2\ntap Hide\nwait 3\n";
 
+	// A game played to its end from the title, with moves, rotations and swaps, then its high score board.
+	public static readonly string PlayedGame = ToGame + string.Concat(Enumerable.Repeat(
+		"axis Horizontal -1\naxis Vertical -1\nwait 3\naxis Horizontal 1\naxis Horizontal 1\naxis Vertical 1\naxis Vertical -1\nwait 3\n" +
+		"button swap\nwait 1\naxis Vertical -1\nwait 3\n", 15)) + "tap ShowHighscoreBoard\nwait 1\n";
+
+	// The same game saved into replay slot 1.
+	public static readonly string SavedGame = PlayedGame + "tap ButtonPressed\nwait 1\ntap Yes\nwait 1\ntap ButtonPressed 2\nwait 0.5\ntap Yes\nwait 1\n";
+
 	public static string NewData()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "gem-tests", Guid.NewGuid().ToString("N"));
