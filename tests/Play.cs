@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
 
 // Runs the start command (the example host) in its own process on typed commands, as a player would.
 public static class Play
@@ -25,17 +26,24 @@ public static class Play
 		return dir;
 	}
 
-	public static string Run(string data, string commands, string options = "")
+	// With kill, the program is stopped after the commands instead of quitting at the end of input.
+	public static string Run(string data, string commands, string options = "", bool kill = false)
 	{
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "example.dll") + "\" --data \"" + data + "\" " + options) {
 			RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false
 		};
 		using (Process p = Process.Start(start)) {
-			p.StandardInput.Write(commands);
-			p.StandardInput.Close();
-			string output = p.StandardOutput.ReadToEnd();
+			p.StandardInput.Write(commands + (kill ? "end\n" : ""));
+			if (!kill) {
+				p.StandardInput.Close();
+				return p.StandardOutput.ReadToEnd();
+			}
+			StringBuilder output = new StringBuilder();
+			string line;
+			while ((line = p.StandardOutput.ReadLine()) != null && line != "unknown command: end") output.AppendLine(line);
+			p.Kill();
 			p.WaitForExit();
-			return output;
+			return output.ToString();
 		}
 	}
 
