@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Newtonsoft.Json.Linq;
 
 // Runs the start command (the example host) in its own process on typed commands, as a player would.
 public static class Play
@@ -52,12 +53,15 @@ public static class Play
 	public static void KeepSession(string data, string[] rows, int[] next, int score = 0, int evolution = 2, int mode = 0, string seed = "fixed", int randomCalls = 0)
 	{
 		string cells = string.Join(",", rows.SelectMany(r => r.Select(c => c == '.' ? "-1" : Convert.ToInt32(c.ToString(), 16).ToString())));
-		string pair = "[" + (rows[1][2] - '0') + "," + (rows[1][3] - '0') + "]";
+		string pair = "[" + Convert.ToInt32(rows[1].Substring(2, 1), 16) + "," + Convert.ToInt32(rows[1].Substring(3, 1), 16) + "]";
 		string session = "{\"seed\":\"" + seed + "\",\"score\":" + score + ",\"randomCallCount\":" + randomCalls + ",\"evolutionLevel\":" + evolution +
 			",\"shortDate\":\"2026/01/01\",\"fullDate\":\"2026-01-01T00:00:00\",\"actions\":[],\"board\":[[" + cells + "]],\"selectedGems\":[" + pair +
 			"],\"reservedGems\":[[-1,-1]],\"nextGems\":[[" + next[0] + "," + next[1] + "]]}";
-		string prefs = "{\"tempSessionReplay\":\"" + session.Replace("\"", "\\\"") + "\",\"tempSessionMode\":" + mode + "}";
-		File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), prefs);
+		string file = Path.Combine(data, "PlayerPrefs.json");
+		JObject prefs = File.Exists(file) ? JObject.Parse(File.ReadAllText(file)) : new JObject();
+		prefs["tempSessionReplay"] = session;
+		prefs["tempSessionMode"] = mode;
+		File.WriteAllText(file, prefs.ToString());
 	}
 
 	// What each `show` printed, in order.
