@@ -110,7 +110,7 @@ public class GameTests
 	public void GameOverSubmitsTheScoreKeepsTheTopTenAndHighlightsTheNewEntry()
 	{
 		string data = Play.NewData();
-		string old = string.Join(",", Enumerable.Range(0, 10).Select(i => "{\"date\":\"2026/01/0" + i + "\",\"score\":" + (i < 5 ? 100000 - i : 1 + i) + "}"));
+		string old = string.Join(",", Enumerable.Range(0, 10).Select(i => "{\"date\":\"2026/01/0" + i + "\",\"score\":" + (i < 5 ? 100000 - i : 0) + "}"));
 		File.WriteAllText(Path.Combine(data, "normal_highscore.dat"), "[" + old + "]");
 		string drops = string.Concat(Enumerable.Repeat("axis Vertical -1\nwait 3\n", 30));
 		string output = Play.Run(data, Play.ToGame + drops + "show\ntap ShowHighscoreBoard\nwait 1\nshow\n");

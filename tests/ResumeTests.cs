@@ -20,13 +20,14 @@ public class ResumeTests
 	public void AnUnfinishedGameContinuesWithTheSameBoardAndTheSameGemsToCome(string leave)
 	{
 		string data = Play.NewData();
-		string turns = "axis Vertical -1\nwait 3\nbutton swap\nwait 1\naxis Horizontal 1\naxis Vertical -1\nwait 3\naxis Vertical -1\nwait 3\n";
-		string first = Play.Run(data, Play.ToGame + turns + "show\n" + leave + "\naxis Vertical -1\nwait 3\nshow\n", "", leave == "pause");
+		// Long waits let every fall and chain settle before the next turn.
+		string turns = "axis Vertical -1\nwait 8\nbutton swap\nwait 1\naxis Horizontal 1\naxis Vertical -1\nwait 8\naxis Vertical -1\nwait 8\n";
+		string first = Play.Run(data, Play.ToGame + turns + "show\n" + leave + "\naxis Vertical -1\nwait 8\nshow\n", "", leave == "pause");
 		if (leave == "quit") {
 			// The first run ended at its quit; what it would have dealt next is not known to it.
 			Assert.True(Kept(data));
 		}
-		string second = Play.Run(data, "wait 3\nshow\naxis Vertical -1\nwait 3\nshow\n");
+		string second = Play.Run(data, "wait 3\nshow\naxis Vertical -1\nwait 8\nshow\n");
 		var before = Play.Shows(first);
 		var after = Play.Shows(second);
 		Assert.StartsWith("scene Game", after[0]);

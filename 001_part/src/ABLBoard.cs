@@ -66,7 +66,7 @@ public class ABLBoard : MonoBehaviour {
 	
 	// Create gem and add it to this Board
 	public ABLGem CreateGem(int evolutionLevel) {
-		DDObjectPool pool = DDObjectPool.Instance;
+		IPoolService pool = ObjectPoolManager.Pool;
 		// Pooled gems come back with stale state, so every field the board relies on is reset
 		// here.
 		ABLGem gem = pool.GetObjectForType("Gem",true).GetComponent<ABLGem>();
@@ -450,6 +450,6 @@ public class ABLBoard : MonoBehaviour {
 		ABLGem gem = (e.parms as object[])[0] as ABLGem;
 		
 		// Gems return to the pool only after their flight ends.
-		DDObjectPool.Instance.PoolObject(gem.gameObject);
+		ObjectPoolManager.Pool.PoolObject(gem.gameObject);
 	}
 }

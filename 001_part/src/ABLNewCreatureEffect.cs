@@ -20,7 +20,7 @@ public class ABLNewCreatureEffect : MonoBehaviour {
     }
 
     private void ReturnToPool() {
-        DDObjectPool.Instance.PoolObject(gameObject);
+        ObjectPoolManager.Pool.PoolObject(gameObject);
     }
 
     /// <summary>
@@ -28,7 +28,7 @@ public class ABLNewCreatureEffect : MonoBehaviour {
     /// StartEffect runs.
     /// </summary>
     public static ABLNewCreatureEffect Create(Transform parent, float x, float y) {
-        var effect = DDObjectPool.Instance.GetObjectForType("NewCreatureNotification", true).GetComponent<ABLNewCreatureEffect>();
+        var effect = ObjectPoolManager.Pool.GetObjectForType("NewCreatureNotification", true).GetComponent<ABLNewCreatureEffect>();
         effect.transform.parent = parent;
         effect.transform.localPosition = new Vector3(x + 0,
                                                      y + 32,

@@ -41,12 +41,12 @@ public class ABLScorePopupText : MonoBehaviour {
 	}
 
 	void ReturnToPool() {
-		DDObjectPool.Instance.PoolObject(this.gameObject);
+		ObjectPoolManager.Pool.PoolObject(this.gameObject);
 	}
 	
 	public static ABLScorePopupText Create(Transform parent, float x, float y, int count, int amount, int combo) {
 		// Pooled objects keep their old parent and position, so both are reset before use.
-		GameObject go = DDObjectPool.Instance.GetObjectForType("ScorePopupText", false);
+		GameObject go = ObjectPoolManager.Pool.GetObjectForType("ScorePopupText", false);
 		ABLScorePopupText p = go.GetComponent<ABLScorePopupText>();
 		
 		p.transform.parent = parent;
