@@ -90,11 +90,15 @@ namespace Example
         // A sprite that calls owner's method when tapped.
         private static tk2dSprite Button(string name, GameObject parent, GameObject owner, string method, float x, float y, string sprite = "GUI_Button")
         {
-            tk2dSprite s = Sprite(name, parent, sprite, x, y, Color.white);
-            ABLButton b = s.gameObject.AddComponent<ABLButton>();
+            return Wire(Sprite(name, parent, sprite, x, y, Color.white), owner, method);
+        }
+
+        private static T Wire<T>(T sprite, GameObject owner, string method) where T : tk2dSprite
+        {
+            ABLButton b = sprite.gameObject.AddComponent<ABLButton>();
             b.methodOwner = owner;
             b.methodToCall = method;
-            return s;
+            return sprite;
         }
 
         private static GameObject DarkScreen(GameObject parent, float alpha)
@@ -231,14 +235,8 @@ namespace Example
             Button("ButtonGameCenter", options, scene, "ShowLeaderBoard", -100, -200);
             Button("ButtonCredits", options, scene, "ShowCredits", -50, -200);
             Button("CreateAlertBox", options, scene, "CreateAlertBox", 0, -200);
-            title.btnBGM = Anim("ToggleBGM", options, "GUI_Option_BGM", 60, -200);
-            title.btnSE = Anim("ToggleSE", options, "GUI_Option_SE", 110, -200);
-            foreach (tk2dAnimatedSprite toggle in new[] { title.btnBGM, title.btnSE })
-            {
-                ABLButton b = toggle.gameObject.AddComponent<ABLButton>();
-                b.methodOwner = scene;
-                b.methodToCall = toggle.name;
-            }
+            title.btnBGM = Wire(Anim("ToggleBGM", options, "GUI_Option_BGM", 60, -200), scene, "ToggleBGM");
+            title.btnSE = Wire(Anim("ToggleSE", options, "GUI_Option_SE", 110, -200), scene, "ToggleSE");
 
             title.gameModeGroup = Inactive(Obj("GameModeGroup"));
             Button("PressNormalModeButton", title.gameModeGroup, scene, "PressNormalModeButton", 0, 20);
@@ -307,14 +305,8 @@ namespace Example
             Button("ResumeButtonPress", game.pauseMenu, root, "ResumeButtonPress", 0, 40);
             Button("RestartButtonPress", game.pauseMenu, root, "RestartButtonPress", 0, 0);
             Button("ReturnToTitleButtonPress", game.pauseMenu, root, "ReturnToTitleButtonPress", 0, -40);
-            game.btnBGM = Anim("ToggleBGM", null, "GUI_Option_BGM", 90, -220);
-            game.btnSE = Anim("ToggleSE", null, "GUI_Option_SE", 130, -220);
-            foreach (tk2dAnimatedSprite toggle in new[] { game.btnBGM, game.btnSE })
-            {
-                ABLButton b = toggle.gameObject.AddComponent<ABLButton>();
-                b.methodOwner = root;
-                b.methodToCall = toggle.name;
-            }
+            game.btnBGM = Wire(Anim("ToggleBGM", null, "GUI_Option_BGM", 90, -220), root, "ToggleBGM");
+            game.btnSE = Wire(Anim("ToggleSE", null, "GUI_Option_SE", 130, -220), root, "ToggleSE");
 
             GameObject panel = Obj("ReplayControlPanel", null, 0, -190, -10);
             game.replayControlPanel = panel.AddComponent<ABReplayControlPanel>();

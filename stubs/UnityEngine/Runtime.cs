@@ -18,7 +18,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor, OSXPlayer, WindowsPlayer, OSXWebPlayer, WindowsWebPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer
+        WindowsPlayer, OSXWebPlayer, WindowsWebPlayer, WindowsEditor, LinuxPlayer
     }
 
     public static class Application
@@ -36,7 +36,7 @@ namespace UnityEngine
         public static void LoadLevel(int index) { LoadLevel(Engine.Levels[index]); }
     }
 
-    public enum SleepTimeout { NeverSleep = -1, SystemSetting = -2 }
+    public enum SleepTimeout { NeverSleep = -1 }
 
     public static class Screen
     {
@@ -221,7 +221,7 @@ namespace UnityEngine
     }
 
     public enum TextureFormat { ARGB32 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Point, Trilinear }
     public enum ScaleMode { StretchToFill }
 
     public class Texture2D : Texture
@@ -239,7 +239,7 @@ namespace UnityEngine
         public void Apply() { }
     }
 
-    public enum iPhoneNetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaWiFiNetwork }
+    public enum iPhoneNetworkReachability { NotReachable, ReachableViaWiFiNetwork }
 
     public static class iPhoneSettings
     {
