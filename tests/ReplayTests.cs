@@ -46,6 +46,9 @@ public class ReplayTests
 		var shows = Play.Shows(replay);
 		string[] gems = Play.Shows(recorded)[0].Split('\n').Where(l => l.StartsWith("  Gem ")).ToArray();
 		foreach (string gem in gems) Assert.Contains(gem, shows[0]);
+		// The game's music takes over from the title's.
+		Assert.Contains("  sound main volume 0.5", shows[0]);
+		Assert.DoesNotContain("sound title", shows[0]);
 		Assert.Contains("text \"" + Submitted(recorded) + "\"", Play.Line(shows[1], "ScoreText"));
 		Assert.DoesNotContain("Swarm: submit score", replay);
 		// The game-over sprite opens the replay board, not the high score board.
