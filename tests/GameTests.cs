@@ -11,12 +11,12 @@ public class GameTests
 	// The positions of the gems a show lists, sorted.
 	static string[] Gems(string show)
 	{
-		return show.Split('\n').Where(l => l.StartsWith("  Gem ")).Select(l => l.Substring(6, l.IndexOf(')') - 5)).OrderBy(p => p).ToArray();
+		return Play.Lines(show, "Gem ").Select(l => l.Substring(6, l.IndexOf(')') - 5)).OrderBy(p => p).ToArray();
 	}
 
 	static string Frame(string show, string position)
 	{
-		string line = show.Split('\n').First(l => l.StartsWith("  Gem " + position));
+		string line = Play.Lines(show, "Gem " + position).First();
 		return line.Substring(line.IndexOf(" frame "));
 	}
 
@@ -115,16 +115,15 @@ public class GameTests
 		string drops = string.Concat(Enumerable.Repeat("axis Vertical -1\nwait 3\n", 30));
 		string output = Play.Run(data, Play.ToGame + drops + "show\ntap ShowHighscoreBoard\nwait 1\nshow\n");
 		var shows = Play.Shows(output);
-		string submitted = output.Split('\n').First(l => l.StartsWith("Swarm: submit score "));
-		Assert.EndsWith(" to leaderboard 4597", submitted);
-		int score = int.Parse(submitted.Split(' ')[3]);
+		Assert.Contains("Swarm: submit score " + Play.Submitted(output) + " to leaderboard 4597", output);
+		int score = int.Parse(Play.Submitted(output));
 		Assert.Contains(Gems(shows[0]), g => float.Parse(g.Split(',')[1]) > 240);
 		var saved = (System.Collections.ArrayList)MiniJSON.JsonDecode(File.ReadAllText(Path.Combine(data, "normal_highscore.dat")));
 		Assert.Equal(10, saved.Count);
 		Assert.Equal(score, (int)(float)((System.Collections.Hashtable)saved[5])["score"]);
 		Assert.Equal(99996f, ((System.Collections.Hashtable)saved[4])["score"]);
 		// The sixth row is the new entry, drawn in green.
-		string[] scores = shows[1].Split('\n').Where(l => l.StartsWith("  Score (80")).ToArray();
+		string[] scores = Play.Lines(shows[1], "Score (80");
 		Assert.Contains("rgb 0,1,0", scores[5]);
 		Assert.Contains("rgb 1,1,1", scores[4]);
 	}
@@ -162,8 +161,8 @@ public class AfterGameTests
 		string data = Play.NewData();
 		File.WriteAllText(Path.Combine(data, "normal_highscore.dat"), "[{\"date\":\"2026/03/01\",\"score\":2500},{\"date\":\"2026/02/01\",\"score\":700}]");
 		var shows = Play.Shows(Play.Run(data, Play.ToTitle + "tap PressHighScoreButton\ntap PressNormalModeButton\nwait 1\nshow\ntap ButtonPressed\nwait 1\nshow\n"));
-		string[] dates = shows[0].Split('\n').Where(l => l.StartsWith("  Date ")).ToArray();
-		string[] scores = shows[0].Split('\n').Where(l => l.StartsWith("  Score (")).ToArray();
+		string[] dates = Play.Lines(shows[0], "Date ");
+		string[] scores = Play.Lines(shows[0], "Score (");
 		Assert.Equal(10, dates.Length);
 		Assert.Contains("\"2026/03/01\"", dates[0]);
 		Assert.Contains("\"2,500\"", scores[0]);

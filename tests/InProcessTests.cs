@@ -45,7 +45,7 @@ public class InProcessTests
 			SwarmStore.purchaseAnswer = 0;
 		}
 		Assert.Contains("Swarm: purchase item listing 585, answer 1", output.ToString());
-		Assert.Equal(10, Play.Shows(output.ToString())[0].Split('\n').Count(l => l.StartsWith("  Date ")));
+		Assert.Equal(10, Play.Lines(Play.Shows(output.ToString())[0], "Date ").Length);
 		string prefs = File.ReadAllText(Path.Combine(data, "PlayerPrefs.json"));
 		Assert.Contains("\"SlotsUnlockedArcade\":10", prefs);
 		Assert.Contains("\"SlotsUnlockedSequence\":10", prefs);

@@ -75,9 +75,21 @@ public static class Play
 		return shows;
 	}
 
+	// The lines of a show that start with the given text, such as an object's name.
+	public static string[] Lines(string show, string start)
+	{
+		return show.Split('\n').Where(l => l.StartsWith("  " + start)).ToArray();
+	}
+
 	// The line of a show that starts with the object's name, or null.
 	public static string Line(string show, string name)
 	{
-		return show.Split('\n').FirstOrDefault(l => l.StartsWith("  " + name + " "));
+		return Lines(show, name + " ").FirstOrDefault();
+	}
+
+	// The score the game submitted to the leaderboard stand-in.
+	public static string Submitted(string output)
+	{
+		return output.Split('\n').First(l => l.StartsWith("Swarm: submit score ")).Split(' ')[3];
 	}
 }

@@ -6,11 +6,6 @@ public class ReplayTests
 {
 	const string ToNormalReplays = Play.ToTitle + "tap Btn_Replay\ntap PressNormalModeButton\nwait 1\n";
 
-	static string Submitted(string output)
-	{
-		return output.Split('\n').First(l => l.StartsWith("Swarm: submit score ")).Split(' ')[3];
-	}
-
 	static void Prefs(string data, string entries)
 	{
 		string file = Path.Combine(data, "PlayerPrefs.json");
@@ -21,12 +16,12 @@ public class ReplayTests
 	public void BoardListsSavedSlotsFromTheirMetaAndOnlyUnlockedOnes()
 	{
 		string data = Play.NewData();
-		string score = Submitted(Play.Run(data, Play.SavedGame));
+		string score = Play.Submitted(Play.Run(data, Play.SavedGame));
 		Prefs(data, "\"SlotsUnlockedArcade\":3");
 		string output = Play.Run(data, ToNormalReplays + "show\ntap ButtonPressed 3\n");
 		string show = Play.Shows(output)[0];
-		string[] dates = show.Split('\n').Where(l => l.StartsWith("  Date ")).ToArray();
-		string[] scores = show.Split('\n').Where(l => l.StartsWith("  Score (")).ToArray();
+		string[] dates = Play.Lines(show, "Date ");
+		string[] scores = Play.Lines(show, "Score (");
 		Assert.Equal(3, dates.Length);
 		Assert.Matches("\"\\d{4}/\\d\\d/\\d\\d\"", dates[0]);
 		Assert.Contains("\"" + score + "\"", scores[0]);
@@ -44,12 +39,12 @@ public class ReplayTests
 		string recorded = Play.Run(data, Play.ToGame + "show\n" + Play.SavedGame.Substring(Play.ToGame.Length));
 		string replay = Play.Run(data, ToNormalReplays + "tap ButtonPressed 2\nwait 0.5\ntap Yes\nwait 1.4\nshow\ntap ReplaySpeed5Pressed\nwait 60\nshow\ntap ShowHighscoreBoard\nwait 1\nshow\n");
 		var shows = Play.Shows(replay);
-		string[] gems = Play.Shows(recorded)[0].Split('\n').Where(l => l.StartsWith("  Gem ")).ToArray();
+		string[] gems = Play.Lines(Play.Shows(recorded)[0], "Gem ");
 		foreach (string gem in gems) Assert.Contains(gem, shows[0]);
 		// The game's music takes over from the title's.
 		Assert.Contains("  sound main volume 0.5", shows[0]);
 		Assert.DoesNotContain("sound title", shows[0]);
-		Assert.Contains("text \"" + Submitted(recorded) + "\"", Play.Line(shows[1], "ScoreText"));
+		Assert.Contains("text \"" + Play.Submitted(recorded) + "\"", Play.Line(shows[1], "ScoreText"));
 		Assert.DoesNotContain("Swarm: submit score", replay);
 		// The game-over sprite opens the replay board, not the high score board.
 		Assert.Contains("sprite GUI_HighScores_Menu_Close", shows[2]);
@@ -68,7 +63,7 @@ public class ReplayTests
 		Assert.Contains("rgb 1,0,0", Play.Line(shows[1], "ReplayPausePressed"));
 		Assert.Contains("rgb 0,0,0", Play.Line(shows[1], "ReplaySpeed3Pressed"));
 		// Paused, the replay stands still.
-		Assert.Equal(shows[1].Split('\n').Where(l => l.StartsWith("  Gem ")), shows[2].Split('\n').Where(l => l.StartsWith("  Gem ")));
+		Assert.Equal(Play.Lines(shows[1], "Gem "), Play.Lines(shows[2], "Gem "));
 		Assert.Contains("sprite GUI_Controller_Button_Close", Play.Line(shows[1], "PauseButtonPress"));
 		Assert.StartsWith("scene Title", shows[3]);
 	}
@@ -80,11 +75,11 @@ public class ReplayTests
 		Prefs(data, "\"_evrira_allkeys_persistent\":\"SequenceModeUnlock%\",\"_evrira_persistent_SequenceModeUnlock\":\"True\"");
 		string output = Play.Run(data, ToNormalReplays + "show\ntap ButtonPressed\nwait 1\ntap PressSequenceModeButton\nwait 1\nshow\ntap Yes\nwait 1\nshow\n");
 		var shows = Play.Shows(output);
-		Assert.Single(shows[0].Split('\n').Where(l => l.StartsWith("  Date ")));
+		Assert.Single(Play.Lines(shows[0], "Date "));
 		Assert.Contains("text \"Get More Slots\"", shows[1]);
-		Assert.Empty(shows[1].Split('\n').Where(l => l.StartsWith("  Date ")));
+		Assert.Empty(Play.Lines(shows[1], "Date "));
 		Assert.Contains("Swarm: purchase item listing 585, answer 0", output);
-		Assert.Empty(shows[2].Split('\n').Where(l => l.StartsWith("  Date ")));
+		Assert.Empty(Play.Lines(shows[2], "Date "));
 		Assert.DoesNotContain("SlotsUnlocked", File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
 	}
 }

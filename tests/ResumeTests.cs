@@ -6,7 +6,7 @@ public class ResumeTests
 {
 	static string Board(string show)
 	{
-		return string.Join("\n", show.Split('\n').Where(l => l.StartsWith("  Gem ") || l.StartsWith("  ScoreText ")).OrderBy(l => l));
+		return string.Join("\n", Play.Lines(show, "Gem ").Concat(Play.Lines(show, "ScoreText ")).OrderBy(l => l));
 	}
 
 	static bool Kept(string data)

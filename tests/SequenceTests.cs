@@ -43,11 +43,11 @@ public class SequenceTests
 		string data = NewUnlockedData(",\"SlotsUnlockedSequence\":1");
 		string first = Play.Run(data, commands);
 		string second = Play.Run(NewUnlockedData(), ToSequence + "show\n");
-		string[] gems = Play.Shows(first)[0].Split('\n').Where(l => l.StartsWith("  Gem ")).ToArray();
-		Assert.Equal(gems, Play.Shows(second)[0].Split('\n').Where(l => l.StartsWith("  Gem ")).ToArray());
-		Assert.Equal(12, Play.Shows(first)[0].Split('\n').Count(l => l.StartsWith("  Creature")));
+		string[] gems = Play.Lines(Play.Shows(first)[0], "Gem ");
+		Assert.Equal(gems, Play.Lines(Play.Shows(second)[0], "Gem "));
+		Assert.Equal(12, Play.Lines(Play.Shows(first)[0], "Creature").Length);
 		// Past the first pair, gems of any level below 12 are dealt.
-		Assert.Contains(Play.Shows(first)[1].Split('\n'), l => l.StartsWith("  Gem (132") && !l.Contains("frame 0") && !l.Contains("frame 1"));
+		Assert.Contains(Play.Lines(Play.Shows(first)[1], "Gem (132"), l => !l.Contains("frame 0") && !l.Contains("frame 1"));
 		Assert.Contains("to leaderboard 4599", first);
 		Assert.True(File.Exists(Path.Combine(data, "sequence_highscore.dat")));
 		Assert.False(File.Exists(Path.Combine(data, "normal_highscore.dat")));
