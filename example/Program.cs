@@ -124,10 +124,10 @@ namespace Example
         }
 
         // An object lies beyond the main camera's far plane when a script pushed it far back: unseen and untouchable.
-        private static bool Visible(GameObject g)
+        private static List<GameObject> Visible()
         {
             Camera cam = Camera.main;
-            return g.activeInHierarchy && (cam == null || g.transform.position.z - cam.transform.position.z <= cam.farClipPlane);
+            return Engine.Live().Where(g => g.activeInHierarchy && (cam == null || g.transform.position.z - cam.transform.position.z <= cam.farClipPlane)).ToList();
         }
 
         private static string Label(GameObject g)
@@ -149,7 +149,7 @@ namespace Example
             int nth = 1;
             int space = rest.LastIndexOf(' ');
             if (space > 0 && int.TryParse(rest.Substring(space + 1), out int n)) { name = rest.Substring(0, space); nth = n; }
-            List<GameObject> visible = Engine.Live().Where(Visible).ToList();
+            List<GameObject> visible = Visible();
             List<GameObject> found = visible.Where(g => g.name == name).ToList();
             if (found.Count == 0)
                 found = visible.Where(g => Label(g) == name).Select(g =>
@@ -178,7 +178,7 @@ namespace Example
         private static void Show()
         {
             Console.WriteLine("scene " + Application.loadedLevelName);
-            foreach (GameObject g in Engine.Live().Where(Visible))
+            foreach (GameObject g in Visible())
             {
                 Camera cam = g.GetComponent<Camera>();
                 if (cam != null && cam.enabled)
