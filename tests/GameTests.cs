@@ -103,6 +103,8 @@ public class GameTests
 		Assert.Contains("sound main", shows[2]);
 		Assert.StartsWith("scene Game", shows[3]);
 		Assert.Equal(2, Gems(shows[3]).Length);
+		// The pause menu's sound goes on across the reload.
+		Assert.Contains("sound pause", shows[3]);
 		Assert.StartsWith("scene Title", shows[4]);
 	}
 
@@ -145,6 +147,7 @@ public class AfterGameTests
 		Assert.StartsWith("scene Title", shows[2]);
 		string list = File.ReadAllText(Path.Combine(data, "normal_replayList.dat"));
 		string name = list.Split('"')[3];
+		Assert.DoesNotContain(":", name);
 		Assert.True(File.Exists(Path.Combine(data, name + ".dat")));
 		Assert.True(File.Exists(Path.Combine(data, name + ".meta")));
 

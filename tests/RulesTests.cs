@@ -13,6 +13,13 @@ public class RulesTests
 	}
 
 	[Fact]
+	public void RandomSeedsItselfWhenNotSeeded()
+	{
+		Assert.NotEmpty(MyRandom.SeedRandom());
+		Assert.InRange(MyRandom.Random(), 0, 1);
+	}
+
+	[Fact]
 	public void AReplayReadsBackWhatItWrote()
 	{
 		ABLReplay replay = new ABLReplay();

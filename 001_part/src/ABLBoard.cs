@@ -83,7 +83,7 @@ public class ABLBoard : MonoBehaviour {
 		List<ABLGem> selectedGems = new List<ABLGem>();
 		
 		// Only rows 0 and 1 are scanned, left to right.
-		for (int i = 0; i < 2; i++)
+		for (int i = 0; i < 2 && selectedGems.Count < 2; i++)
 		{
 			for (int k = 0; k < columnMaximum; k++)
 			{

@@ -201,6 +201,7 @@ public class ABLReplay {
         target["score"] = score;
         target["randomCallCount"] = randomCallCount;
         target["evolutionLevel"] = evolutionLevel;
+        target["maxChain"] = maxChain;
         target["shortDate"] = System.DateTime.Now.ToString("yyyy/MM/dd");
         target["fullDate"] = System.DateTime.Now.ToString("s");
         target["version"] = ABLGameProfile.VERSION;

@@ -74,11 +74,11 @@ public class ABLReplaySlotManager {
 
     public static void SaveToSlot(int slotPosition, ABLSceneGame.GameMode gameMode, ABLReplay replayToSave) {
         var encoded = replayToSave.EncodeToJSON();
-        // The file name uses the current time to the second, with "/" replaced by "_".
+        // The file name uses the current time to the second, with "/" and ":" replaced by "_".
         var fileName = "replay-" + System.DateTime.Now.ToString("s");
         
         fileName = GetFilePrefix(gameMode) + fileName;
-        fileName = fileName.Replace("/", "_");
+        fileName = fileName.Replace("/", "_").Replace(":", "_");
         ES2.Save(encoded, fileName + ".dat");
         
         var encodedMetadata = replayToSave.EncodeMetadataToJSON();

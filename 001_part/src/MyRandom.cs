@@ -43,8 +43,8 @@ public class MyRandom : MonoBehaviour {
 	
 	public static string SeedRandom( string seed = null ) {
 		int[] key = new int[256];
-		// A null seed reaches MixKey unchanged and would fail on seed.Length.
-		seed = MixKey( seed != null? seed : seed, key );
+		// Without a seed, the current time seeds the generator.
+		seed = MixKey( seed != null? seed : System.DateTime.Now.ToString("o"), key );
 		
 		List<int> keyList = new List<int>();
 		
