@@ -34,6 +34,17 @@ public class InProcessTests
 	}
 
 	[Fact]
+	public void AMinimumStatKeepsTheLowestValue()
+	{
+		Run(Play.NewData(), "wait 0.1\n", "fgStatsExample");
+		fgStats.Set("lap", 75, fgStats.TYPE.TIME, fgStats.SORT.MIN);
+		fgStats.Set("lap", 62, fgStats.TYPE.TIME, fgStats.SORT.MIN);
+		fgStats.Set("lap", 80, fgStats.TYPE.TIME, fgStats.SORT.MIN);
+		Assert.Equal("01:02", fgStats.GetBest("lap"));
+		Assert.Equal("01:02", fgStats.GetLast("lap"));
+	}
+
+	[Fact]
 	public void APurchaseUnlocksEverySlotOfBothModes()
 	{
 		string data = Play.NewData();

@@ -75,6 +75,11 @@ public class TitleTests
 		Assert.Contains("frame 0", Play.Line(again[0], "ToggleBGM"));
 		Assert.Contains("frame 0", Play.Line(again[0], "ToggleSE"));
 		Assert.DoesNotContain("  sound", again[0]);
+
+		// The audio example reads the same flags before it plays anything.
+		var example = Play.Shows(Play.Run(data, "click Play single\nclick Play Music\nshow\n", "--scene fgAudioExample"));
+		Assert.DoesNotContain("  sound", example[0]);
+		Assert.Contains("gui button \"Play Music\"", example[0]);
 	}
 
 	[Fact]

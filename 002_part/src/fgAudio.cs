@@ -164,11 +164,11 @@ public static class fgAudio
 		/// </summary>
 		private static void Play (string pID, AudioClip pClip, Vector3 pPosition, Transform pTransform, AudioUnit.TYPE pType)
 		{
-				if (pType == AudioUnit.TYPE.MUSIC && _muteMusic) {
+				if (pType == AudioUnit.TYPE.MUSIC && muteMusic) {
 						return;
 				}
 		
-				if (pType == AudioUnit.TYPE.SOUND && _muteSound) {
+				if (pType == AudioUnit.TYPE.SOUND && muteSound) {
 						return;
 				}
 		
@@ -180,6 +180,7 @@ public static class fgAudio
 				// removed.
 				if (_audioGM == null) {
 						_audioGM = new GameObject ("_Audio_");
+						Object.DontDestroyOnLoad (_audioGM);
 				}
 
 				GameObject obj = new GameObject (pID);

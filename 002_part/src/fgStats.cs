@@ -155,8 +155,8 @@ public static class fgStats
 		public static void Set (string pID, float pValue, TYPE pType, SORT pSort)
 		{					
 				Load ();		
-				// Creates the stat at zero if missing. A MIN stat therefore starts at 0, and
-				// values above it never become the best.
+				// Creates the stat at zero if missing; zero counts as no value yet, so a MIN stat
+				// takes its first value.
 				Add (pID, pType, pSort, 0);
 				
 				StatsUnit unit = GetStatsUnit (pID);
@@ -182,8 +182,8 @@ public static class fgStats
 						unit.last = Mathf.Max (unit.last, pValue);
 						break;
 				case SORT.MIN:
-						unit.best = Mathf.Min (unit.best, pValue);
-						unit.last = Mathf.Min (unit.last, pValue);
+						unit.best = (unit.best == 0) ? pValue : Mathf.Min (unit.best, pValue);
+						unit.last = (unit.last == 0) ? pValue : Mathf.Min (unit.last, pValue);
 						break;
 				}
 		

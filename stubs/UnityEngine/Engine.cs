@@ -280,18 +280,12 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
-        private static bool Kept(GameObject g)
-        {
-            return g.keep || (g.transform.parent_ != null && Kept(g.transform.parent_.gameObject));
-        }
-
         private static void DoLoad()
         {
             string name = pendingLevel;
+            // As in the engine, an object goes with its root: only roots kept by DontDestroyOnLoad survive.
             foreach (GameObject g in all.ToList())
-                if (g.keep && g.transform.parent_ != null && !Kept(g.transform.parent_.gameObject)) g.transform.parent = null;
-            foreach (GameObject g in all.ToList())
-                if (!g.destroyed && g.transform.parent_ == null && !Kept(g)) DestroyNow(g);
+                if (!g.destroyed && g.transform.parent_ == null && !g.keep) DestroyNow(g);
             doomed.RemoveAll(d => d.Key.destroyed);
             Application.loadedLevelName = name;
             Application.loadedLevel = Array.IndexOf(Levels, name);
