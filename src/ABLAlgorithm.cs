@@ -24,8 +24,7 @@ public class ABLAlgorithm{
 		int scoreGain = (int)Mathf.Pow (3, level - 1);
 		int penalty = size > 3 ? (int)Mathf.Pow (3, level - 2) * (size - 3) : 0;
 		
-		int gain = scoreGain - penalty;
-		return gain;
+		return scoreGain - penalty;
 	}
 	
 	public static int ApplyCombo(int score, int combo)

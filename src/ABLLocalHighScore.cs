@@ -114,8 +114,7 @@ internal class EntryCompare : IComparer
 	public int CastToInt(System.Object integer)
 	{
 		if (integer.GetType() == typeof(Single)) {
-			float value = (float)integer;
-			return (int)value;
+			return (int)(float)integer;
 		}
 		
 		return (int)integer;

@@ -191,8 +191,7 @@ public class ABLReplay {
         target["maxChain"] = maxChain;
         target["shortDate"] = System.DateTime.Now.ToString("yyyy/MM/dd");
         target["fullDate"] = System.DateTime.Now.ToString("s");
-        var encoded = MiniJSON.JsonEncode(target);
-        return encoded;
+        return MiniJSON.JsonEncode(target);
     }
 
     public string EncodeToJSON() {
@@ -260,8 +259,7 @@ public class ABLReplay {
         }
 
         target["actions"] = valuesArr;
-        var encoded = MiniJSON.JsonEncode(target);
-        return encoded;
+        return MiniJSON.JsonEncode(target);
     }
     
     /// <summary>

@@ -41,8 +41,7 @@ public class ABLReplaySlotManager {
     }
     
     public static bool DoesReplayExist(ABLSceneGame.GameMode gameMode) {
-        var key = GetReplayListFileName(gameMode);
-        return ES2.Exists(key);
+        return ES2.Exists(GetReplayListFileName(gameMode));
     }
     
     public static Dictionary<int, string> GetReplayList(ABLSceneGame.GameMode gameMode) {
@@ -55,8 +54,7 @@ public class ABLReplaySlotManager {
     }
     
     public static string GetReplayListFileName(ABLSceneGame.GameMode gameMode) {
-        var prefix = GetFilePrefix(gameMode);
-        return prefix + "replayList.dat";
+        return GetFilePrefix(gameMode) + "replayList.dat";
     }
     
     public static string GetFilePrefix(ABLSceneGame.GameMode gameMode) {

@@ -261,7 +261,7 @@ public class ABLSceneGame : MonoBehaviour , IABLLocalHighscoreBoard, IABLReplayB
 				UpdateManualInput();
 			}
 			else if( Input.GetMouseButton(0) ){
-				this.touchStartPos = (Vector2)Camera.mainCamera.ScreenToWorldPoint( Input.mousePosition );
+				this.touchStartPos = Camera.mainCamera.ScreenToWorldPoint( Input.mousePosition );
 				this.isFlickFinish = false;
 				this.activeDistance = FIRST_ACTIVE_DISTANCE;
 			}
@@ -280,7 +280,7 @@ public class ABLSceneGame : MonoBehaviour , IABLLocalHighscoreBoard, IABLReplayB
 		if( !this.reportTab.IsShow ){
 			if( Input.GetMouseButtonDown(0) ){
 				
-				this.touchStartPos = (Vector2)Camera.mainCamera.ScreenToWorldPoint( Input.mousePosition );
+				this.touchStartPos = Camera.mainCamera.ScreenToWorldPoint( Input.mousePosition );
 				this.isFlickFinish = false;
 				this.activeDistance = FIRST_ACTIVE_DISTANCE;
 			}
@@ -319,7 +319,7 @@ public class ABLSceneGame : MonoBehaviour , IABLLocalHighscoreBoard, IABLReplayB
 				}
 				if( this.isFlickFinish ){
 					
-					this.touchStartPos = (Vector2)Camera.mainCamera.ScreenToWorldPoint( Input.mousePosition );
+					this.touchStartPos = Camera.mainCamera.ScreenToWorldPoint( Input.mousePosition );
 					this.isFlickFinish = false;
 					// After the first flick the origin resets to the current finger position and
 					// the threshold doubles, so a long drag moves one column per 30 units instead
@@ -329,7 +329,7 @@ public class ABLSceneGame : MonoBehaviour , IABLLocalHighscoreBoard, IABLReplayB
 			}
 		}
 		else{
-			this.touchStartPos = (Vector2)Camera.mainCamera.ScreenToWorldPoint( Input.mousePosition );
+			this.touchStartPos = Camera.mainCamera.ScreenToWorldPoint( Input.mousePosition );
 			this.isFlickFinish = false;
 		}
 		
@@ -961,7 +961,7 @@ public class ABLSceneGame : MonoBehaviour , IABLLocalHighscoreBoard, IABLReplayB
 				
 				break;
 			case InputMode.Replay:
-				turnActions = (List<ABLReplay.Action>)replaySession.turnActionsList[0];
+				turnActions = replaySession.turnActionsList[0];
 				replaySession.turnActionsList.RemoveAt(0);
 				break;
 			}

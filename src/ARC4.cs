@@ -60,7 +60,7 @@ public class ARC4 {
 			S[i] = t2;
 			S[j] = t;
 
-			r = r * WIDTH + (long)S[LowBits(t + t2)];
+			r = r * WIDTH + S[LowBits(t + t2)];
 		}
 
 		// The returned state is saved; meM is never used.

@@ -32,7 +32,7 @@ public class MyRandom : MonoBehaviour {
 		for(int j = 0; j < seed.Length; j++) {
 			// Only the low 8 bits of j index the key, so seeds longer than 256 characters wrap and
 			// mix in again.
-			key[ARC4.LowBits(j)] = ARC4.LowBits((smear ^= key[ARC4.LowBits(j)] * 19) + (int)seed[j]);
+			key[ARC4.LowBits(j)] = ARC4.LowBits((smear ^= key[ARC4.LowBits(j)] * 19) + seed[j]);
 		}
 		seed = string.Empty;
 		foreach( int k in key ) {

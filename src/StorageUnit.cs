@@ -101,8 +101,7 @@ public class StorageUnit
 				}
 				
 				PlayerPrefs.DeleteKey (GetSaveKey (pID));
-				_variables.Remove (pID)
-				;
+				_variables.Remove (pID);
 		}
 
 		private void SaveValue (string pID)
