@@ -29,7 +29,7 @@ public class ABLAchievement {
 	/// <summary>
 	/// Never filled or read.
 	/// </summary>
-	private static Dictionary<string, IAchievement> achivements;
+	private static Dictionary<string, IAchievement> achievements;
 	private static Dictionary<string, int> achievementIdMap;
 	/// <summary>
 	/// Maps the game's achievement names to numeric Swarm ids; runs once, later calls leave the map

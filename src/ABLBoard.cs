@@ -205,11 +205,11 @@ public class ABLBoard : MonoBehaviour {
 					if (GetGemAt(row, column) == null)
 					{
 						int nullCount = 0;
-						ABLGem remindGem = null;
+						ABLGem remainingGem = null;
 				
 						for (int i = row; i >= 0; i--) {
-							remindGem = GetGemAt (i, column);
-							if (remindGem == null) {
+							remainingGem = GetGemAt (i, column);
+							if (remainingGem == null) {
 								// Gem is removed
 								nullCount ++;
 							} else {		
@@ -242,24 +242,24 @@ public class ABLBoard : MonoBehaviour {
 					// If falling count > 0 the the following gems will fall with the amount
 					// Else no fall, break immediately
 					int nullCount = 0;
-					ABLGem remindGem = null;
+					ABLGem remainingGem = null;
 					
 					for (int i = row; i >= 0; i--) {
-						remindGem = GetGemAt (i, column);
-						if (remindGem == null) {
+						remainingGem = GetGemAt (i, column);
+						if (remainingGem == null) {
 							// Gem is removed
 							nullCount ++;
 						} else {							
 							// The old cell is cleared before SetGemAt, so the gem never occupies
 							// two cells.
-							RemoveGem(remindGem);
-							SetGemAt(remindGem, i + nullCount, column);
+							RemoveGem(remainingGem);
+							SetGemAt(remainingGem, i + nullCount, column);
 							Vector2 pos = GetGemPositionAt(i + nullCount, column);
 							// The board state updates at once; only the sprite lags for 0.3 s.
-							HOTween.To(remindGem.transform, 0.3f, new TweenParms()
+							HOTween.To(remainingGem.transform, 0.3f, new TweenParms()
 								.NewProp("localPosition", new Vector3(pos.x, pos.y, 0))
 								.Ease(EaseType.EaseInQuad)
-								.OnComplete(OnFallComplete, remindGem));
+								.OnComplete(OnFallComplete, remainingGem));
 							should = true;
 						}
 					}
@@ -343,34 +343,34 @@ public class ABLBoard : MonoBehaviour {
 			// ----- Check Left gem
 			if (start_row > 0) {
 				// row - 1 is the cell above; the next probe, row + 1, is the cell below.
-				ABLGem randomGem = GetGemAt(start_row - 1, start_column);
-				if (CheckGemsMatch(firstGem, randomGem)) {
-					if(!list.Contains(randomGem))
-						FindSameColor(list, randomGem);
+				ABLGem adjacentGem = GetGemAt(start_row - 1, start_column);
+				if (CheckGemsMatch(firstGem, adjacentGem)) {
+					if(!list.Contains(adjacentGem))
+						FindSameColor(list, adjacentGem);
 				}
 			}
 			// ----- Check Right gem
 			if (start_row < rowMaximum - 1) {
-				ABLGem randomGem = GetGemAt(start_row + 1, start_column);
-				if (CheckGemsMatch(firstGem, randomGem)) {
-					if(!list.Contains(randomGem))
-						FindSameColor(list, randomGem);
+				ABLGem adjacentGem = GetGemAt(start_row + 1, start_column);
+				if (CheckGemsMatch(firstGem, adjacentGem)) {
+					if(!list.Contains(adjacentGem))
+						FindSameColor(list, adjacentGem);
 				}
 			}
 			// ----- Check Another Left Gem
 			if (start_column > 0) {
-				ABLGem randomGem = GetGemAt(start_row, start_column - 1);
-				if (CheckGemsMatch(firstGem, randomGem)) {
-					if(!list.Contains(randomGem))
-						FindSameColor(list, randomGem);
+				ABLGem adjacentGem = GetGemAt(start_row, start_column - 1);
+				if (CheckGemsMatch(firstGem, adjacentGem)) {
+					if(!list.Contains(adjacentGem))
+						FindSameColor(list, adjacentGem);
 				}
 			}
 			// ----- Check Another Right Gem
 			if (start_column < columnMaximum - 1) {
-				ABLGem randomGem = GetGemAt(start_row, start_column + 1);
-				if (CheckGemsMatch(firstGem, randomGem)) {
-					if(!list.Contains(randomGem))
-						FindSameColor(list, randomGem);
+				ABLGem adjacentGem = GetGemAt(start_row, start_column + 1);
+				if (CheckGemsMatch(firstGem, adjacentGem)) {
+					if(!list.Contains(adjacentGem))
+						FindSameColor(list, adjacentGem);
 				}
 			}
 		}

@@ -39,7 +39,7 @@ public class ABLReplayBoard : MonoBehaviour, IABLReplayEntry, IABLAlertBox {
     private IEnumerator Start() {
         if (entries == null) {
             entries = new List<ABLReplayEntry>();
-            for (int i = 0; i < 10; i ++) {
+            for (int i = 0; i < ABLReplaySlotManager.MAX_SLOTS; i ++) {
                 var singleEntry = Instantiate(entryPrefab) as ABLReplayEntry;
                 singleEntry.transform.parent = panel.transform;
                 singleEntry.transform.localPosition = new Vector3(0, 120 - 26 * i, -1);
@@ -133,7 +133,7 @@ public class ABLReplayBoard : MonoBehaviour, IABLReplayEntry, IABLAlertBox {
             HOTween.From(darkScreen.renderer.material, 0.5f,
                          new TweenParms().
                          Prop("color", new Color(0f, 0f, 0f, 0f)));
-            if (ABLReplaySlotManager.NumberOfAvailableSlots(gameMode) < 10) {
+            if (ABLReplaySlotManager.NumberOfAvailableSlots(gameMode) < ABLReplaySlotManager.MAX_SLOTS) {
                 HOTween.From(getMoreButton.transform, 0.5f,
                              new TweenParms().
                              Prop("localScale", Vector3.zero).
@@ -151,7 +151,7 @@ public class ABLReplayBoard : MonoBehaviour, IABLReplayEntry, IABLAlertBox {
                        new TweenParms().
                        Prop("color", new Color(0f, 0f, 0f, 0.75f)));
             
-            if (ABLReplaySlotManager.NumberOfAvailableSlots(gameMode) < 10) {
+            if (ABLReplaySlotManager.NumberOfAvailableSlots(gameMode) < ABLReplaySlotManager.MAX_SLOTS) {
                 HOTween.To(getMoreButton.transform, 0.5f,
                            new TweenParms().
                            Prop("localScale", new Vector3(1.0f, 1.0f, 1.0f)).
@@ -164,7 +164,7 @@ public class ABLReplayBoard : MonoBehaviour, IABLReplayEntry, IABLAlertBox {
         
         // Asks Swarm whether the player already owns item 533 only when slots are missing, the
         // device is online and the player is logged in.
-        if (ABLReplaySlotManager.NumberOfAvailableSlots(gameMode) < 10 &&
+        if (ABLReplaySlotManager.NumberOfAvailableSlots(gameMode) < ABLReplaySlotManager.MAX_SLOTS &&
             iPhoneSettings.internetReachability != iPhoneNetworkReachability.NotReachable &&
             Swarm.isEnabled() && Swarm.isLoggedIn()) {
                 nowLoadingView = Instantiate(nowLoadingViewPrefab) as NowLoadingView;
@@ -176,7 +176,7 @@ public class ABLReplayBoard : MonoBehaviour, IABLReplayEntry, IABLAlertBox {
                         // result as a purchase.
                         ABLReplaySlotManager.UnlockAllSlots();
                         SoundManager.Instance.PlaySE("pause");
-                        if (ABLReplaySlotManager.NumberOfAvailableSlots(gameMode) >= 10) {
+                        if (ABLReplaySlotManager.NumberOfAvailableSlots(gameMode) >= ABLReplaySlotManager.MAX_SLOTS) {
                             getMoreButton.gameObject.SetActiveRecursively(false);
                         }
                         RefreshBoard();
@@ -259,7 +259,7 @@ public class ABLReplayBoard : MonoBehaviour, IABLReplayEntry, IABLAlertBox {
                 SoundManager.Instance.PlaySE("decide");
                 ABLReplaySlotManager.UnlockAllSlots();
                 SoundManager.Instance.PlaySE("pause");
-                if (ABLReplaySlotManager.NumberOfAvailableSlots(gameMode) >= 10) {
+                if (ABLReplaySlotManager.NumberOfAvailableSlots(gameMode) >= ABLReplaySlotManager.MAX_SLOTS) {
                     getMoreButton.gameObject.SetActiveRecursively(false);
                 }
                 RefreshBoard();
